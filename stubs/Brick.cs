@@ -1,8 +1,6 @@
-// Stand-in for the EV3 brick and the robot on its mat, a device that is not rebuilt here. Its sensors see a
-// field: stretches in the order that the robot meets them, read from the file that EV3_FIELD names, else from
-// field.txt beside the program (the format is in README.md); past the last stretch the field starts again from
-// its first. Time moves on by one tick at each sensor read, so the robot moves only while the program reads its
-// sensors, and every run on one field is the same. What the brick shows, plays and moves goes to the console.
+// Stand-in for the EV3 brick and the robot on its mat, a device. Its sensors see a field of stretches in the order
+// that the robot meets them, from the file that EV3_FIELD names, else from field.txt beside the program (README.md
+// gives the format). Time moves on one tick at each sensor read. Its screen, speaker and moves print to the console.
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,15 +19,16 @@ namespace SmallBasicEV3Extension
             .Where(line => line.Trim().Length > 0 && !line.StartsWith("#"))
             .Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(value => double.Parse(value, CultureInfo.InvariantCulture)).ToArray())
             .ToArray();
-        private static readonly double length = field.Sum(stretch => stretch[0]);
         // Half the sum of the degrees that the motors have turned, each counted as positive.
         private static double travel;
-
-        internal static int[] Motors(Primitive ports)
+        internal static int[] Motors(Primitive ports) => ports.ToString().ToUpperInvariant().Select(letter => letter - 'A').ToArray();
+        internal static void Set(double[] values, Primitive ports, double value)
         {
-            return ports.ToString().ToUpperInvariant().Select(letter => letter - 'A').ToArray();
+            foreach (var motor in Motors(ports))
+            {
+                values[motor] = value;
+            }
         }
-
         // An inverted motor turns against its power, and counts against its turning.
         internal static void Turn(int motor, double degrees)
         {
@@ -37,28 +36,23 @@ namespace SmallBasicEV3Extension
             travel += Math.Abs(turned) / 2;
             Count[motor] += Inverted[motor] ? -turned : turned;
         }
-
-        // A tick, in which every running motor turns power/10 degrees, then what the port sees where the robot is.
+        // A tick, in which every running motor turns power/10 degrees, then what the port sees there; past the last
+        // stretch the field starts again from its first.
         internal static double Read(int port)
         {
             for (var motor = 0; motor < Power.Length; motor++)
             {
                 Turn(motor, Power[motor] / 10);
             }
-            var position = travel % length;
-            var stretch = 0;
-            while (stretch < field.Length - 1 && position >= field[stretch][0])
+            var position = travel % field.Sum(stretch => stretch[0]);
+            var next = 0;
+            while (next < field.Length - 1 && position >= field[next][0])
             {
-                position -= field[stretch][0];
-                stretch++;
+                position -= field[next++][0];
             }
-            return field[stretch][port];
+            return field[next][port];
         }
-
-        // Each line begins with the travel so far, so that a run can be followed and a field laid out.
-        internal static void Print(string text)
-        {
-            Console.WriteLine(Math.Round(travel) + " " + text);
-        }
+        // Each line begins with the travel so far.
+        internal static void Print(string text) => Console.WriteLine($"{Math.Round(travel)} {text}");
     }
 }

@@ -1,5 +1,5 @@
-// Replacement for the Small Basic runtime (Microsoft.SmallBasic.Library), which no registry serves: only the
-// members that the program and the EV3 extension call.
+// Replacement for the Small Basic runtime (Microsoft.SmallBasic.Library), which no registry serves: the members
+// that the program and the EV3 extension call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,97 +13,28 @@ namespace Microsoft.SmallBasic.Library
     {
         private readonly string text;
         private readonly Dictionary<string, Primitive> items;
-
         private Primitive(string text, Dictionary<string, Primitive> items)
         {
             this.text = text;
             this.items = items;
         }
-
-        internal double Number
-        {
-            get
-            {
-                return IsNumber(out double number) ? number : 0;
-            }
-        }
-
-        public static implicit operator Primitive(int value)
-        {
-            return (double)value;
-        }
-
-        public static implicit operator Primitive(double value)
-        {
-            return new Primitive(value.ToString(CultureInfo.InvariantCulture), null);
-        }
-
-        public static implicit operator Primitive(string value)
-        {
-            return new Primitive(value, null);
-        }
-
-        public static implicit operator bool(Primitive value)
-        {
-            return string.Equals(value.text, "True", StringComparison.OrdinalIgnoreCase);
-        }
-
-        public static Primitive operator +(Primitive a, Primitive b)
-        {
-            return a.Number + b.Number;
-        }
-
-        public static Primitive operator -(Primitive a, Primitive b)
-        {
-            return a.Number - b.Number;
-        }
-
-        public static Primitive operator *(Primitive a, Primitive b)
-        {
-            return a.Number * b.Number;
-        }
-
-        public static Primitive operator /(Primitive a, Primitive b)
-        {
-            return a.Number / b.Number;
-        }
-
-        public static Primitive operator <(Primitive a, Primitive b)
-        {
-            return Truth(a.Number < b.Number);
-        }
-
-        public static Primitive operator >(Primitive a, Primitive b)
-        {
-            return Truth(a.Number > b.Number);
-        }
-
-        public static Primitive operator <=(Primitive a, Primitive b)
-        {
-            return Truth(a.Number <= b.Number);
-        }
-
-        public static Primitive operator >=(Primitive a, Primitive b)
-        {
-            return Truth(a.Number >= b.Number);
-        }
-
+        internal double Number => IsNumber(out double number) ? number : 0;
+        public static implicit operator Primitive(int value) => (double)value;
+        public static implicit operator Primitive(double value) => value.ToString(CultureInfo.InvariantCulture);
+        public static implicit operator Primitive(string value) => new Primitive(value, null);
+        public static implicit operator bool(Primitive value) => string.Equals(value.text, "True", StringComparison.OrdinalIgnoreCase);
+        public static Primitive operator +(Primitive a, Primitive b) => a.Number + b.Number;
+        public static Primitive operator -(Primitive a, Primitive b) => a.Number - b.Number;
+        public static Primitive operator *(Primitive a, Primitive b) => a.Number * b.Number;
+        public static Primitive operator /(Primitive a, Primitive b) => a.Number / b.Number;
+        public static Primitive operator <(Primitive a, Primitive b) => Truth(a.Number < b.Number);
+        public static Primitive operator >(Primitive a, Primitive b) => Truth(a.Number > b.Number);
+        public static Primitive operator <=(Primitive a, Primitive b) => Truth(a.Number <= b.Number);
+        public static Primitive operator >=(Primitive a, Primitive b) => Truth(a.Number >= b.Number);
         // Two numbers compare as numbers, anything else as text, with case ignored.
-        public static Primitive operator ==(Primitive a, Primitive b)
-        {
-            return Truth(Equal(a, b));
-        }
-
-        public static Primitive operator !=(Primitive a, Primitive b)
-        {
-            return Truth(!Equal(a, b));
-        }
-
-        public static Primitive op_And(Primitive a, Primitive b)
-        {
-            return Truth((bool)a && (bool)b);
-        }
-
+        public static Primitive operator ==(Primitive a, Primitive b) => Truth(a.IsNumber(out double x) && b.IsNumber(out double y) ? x == y : string.Equals(a.ToString(), b.ToString(), StringComparison.OrdinalIgnoreCase));
+        public static Primitive operator !=(Primitive a, Primitive b) => Truth(!(bool)(a == b));
+        public static Primitive op_And(Primitive a, Primitive b) => Truth((bool)a && (bool)b);
         // Arrays are values: setting an element gives a new array and leaves the one passed in as it was.
         public static Primitive SetArrayValue(Primitive value, Primitive array, Primitive index)
         {
@@ -111,64 +42,31 @@ namespace Microsoft.SmallBasic.Library
             items[index.ToString()] = value;
             return new Primitive(null, items);
         }
-
-        public static Primitive GetArrayValue(Primitive array, Primitive index)
-        {
-            return array.items != null && array.items.TryGetValue(index.ToString(), out Primitive value) ? value : default(Primitive);
-        }
-
-        public override string ToString()
-        {
-            return text ?? "";
-        }
-
-        private static bool Equal(Primitive a, Primitive b)
-        {
-            if (a.IsNumber(out double x) && b.IsNumber(out double y))
-            {
-                return x == y;
-            }
-            return string.Equals(a.ToString(), b.ToString(), StringComparison.OrdinalIgnoreCase);
-        }
-
-        private bool IsNumber(out double number)
-        {
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
-        }
-
-        private static Primitive Truth(bool value)
-        {
-            return value ? "True" : "False";
-        }
+        public static Primitive GetArrayValue(Primitive array, Primitive index) => array.items != null && array.items.TryGetValue(index.ToString(), out Primitive value) ? value : default(Primitive);
+        public override string ToString() => text ?? "";
+        private bool IsNumber(out double number) => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+        private static Primitive Truth(bool value) => value ? "True" : "False";
     }
-
     public static class Program
     {
-        public static void Delay(Primitive milliseconds)
-        {
-            Thread.Sleep((int)milliseconds.Number);
-        }
+        public static void Delay(Primitive milliseconds) => Thread.Sleep((int)milliseconds.Number);
     }
-
     public static class TextWindow
     {
-        // Waits for a key only where the program showed the text window; this program never shows it, and
-        // nothing else here does.
+        // Waits for a key only where the program showed the text window; nothing here shows it.
         public static void PauseIfVisible()
         {
         }
     }
 }
-
 namespace Microsoft.SmallBasic.Library.Internal
 {
-    // The console needs no set-up at the start and no tidying at the end of a program.
+    // The console needs no set-up at the start of a program and no tidying at its end.
     public static class SmallBasicApplication
     {
         public static void BeginProgram()
         {
         }
-
         public static void EndProgram()
         {
         }
