@@ -115,29 +115,32 @@ internal sealed class _SmallBasicProgram
         SmallBasicEV3Extension.LCD.Text(1,10,100,1,Primitive.GetArrayValue(a,10));
         if (z==1)
         {
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,1);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,2);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,3);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,4);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,5);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,6);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,7);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,8);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,8),a,9);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,11);
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,10);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,8),a,9);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,8);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,7);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,6);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,5);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,4);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,3);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,2);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,11),a,1);
         }
         else if (z==2)
         {
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,1);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,2);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,3);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,4);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,5);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,6);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,7);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,8);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,9);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,11);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,12);
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,8),a,10);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,9);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,8);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,7);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,6);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,5);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,4);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,3);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,11),a,1);
+            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,12),a,2);
         }
         Program.Delay(2000);
         i=1;
