@@ -19,6 +19,7 @@ namespace SmallBasicEV3Extension
             .Where(line => line.Trim().Length > 0 && !line.StartsWith("#"))
             .Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(value => double.Parse(value, CultureInfo.InvariantCulture)).ToArray())
             .ToArray();
+        private static readonly double length = field.Sum(stretch => stretch[0]);
         // Half the sum of the degrees that the motors have turned, each counted as positive.
         private static double travel;
         internal static int[] Motors(Primitive ports) => ports.ToString().ToUpperInvariant().Select(letter => letter - 'A').ToArray();
@@ -44,7 +45,7 @@ namespace SmallBasicEV3Extension
             {
                 Turn(motor, Power[motor] / 10);
             }
-            var position = travel % field.Sum(stretch => stretch[0]);
+            var position = travel % length;
             var next = 0;
             while (next < field.Length - 1 && position >= field[next][0])
             {
