@@ -3,7 +3,7 @@ using Microsoft.SmallBasic.Library;
 using SmallBasicEV3Extension;
 internal sealed class _SmallBasicProgram
 {
-    private static Primitive k;
+    private static Primitive gain;
     private static Primitive gray;
     private static Primitive v;
     private static Primitive black;
@@ -16,7 +16,7 @@ internal sealed class _SmallBasicProgram
     internal static void _Main()
     {
         SmallBasicApplication.BeginProgram();
-        k=0.7;
+        gain=0.7;
         gray=28;
         v=30;
         SmallBasicEV3Extension.Sensor.SetMode(1,0);
@@ -309,12 +309,12 @@ internal sealed class _SmallBasicProgram
     }
     internal static void line()
     {
-        // u is the reflected-light difference between port 2 and port 3, scaled by k to steer.
-        // With v=30, k=0.7 and readings 40 and 20, u=20, so C runs at 16 and B at 44.
+        // u is the reflected-light difference between port 2 and port 3, scaled by gain to steer.
+        // With v=30, gain=0.7 and readings 40 and 20, u=20, so C runs at 16 and B at 44.
         u=SmallBasicEV3Extension.Sensor.ReadPercent(2)-SmallBasicEV3Extension.Sensor.ReadPercent(3);
         // C is slowed and B sped up by the same amount, so the average power stays at v.
-        SmallBasicEV3Extension.Motor.StartPower("C",v-(u*k));
-        SmallBasicEV3Extension.Motor.StartPower("B",v+(u*k));
+        SmallBasicEV3Extension.Motor.StartPower("C",v-(u*gain));
+        SmallBasicEV3Extension.Motor.StartPower("B",v+(u*gain));
     }
     internal static void left()
     {
