@@ -5,7 +5,7 @@ internal sealed class _SmallBasicProgram
 {
     private static Primitive gain;
     private static Primitive gray;
-    private static Primitive v;
+    private static Primitive speed;
     private static Primitive black;
     private static Primitive m;
     private static Primitive z;
@@ -18,7 +18,7 @@ internal sealed class _SmallBasicProgram
         SmallBasicApplication.BeginProgram();
         gain=0.7;
         gray=28;
-        v=30;
+        speed=30;
         SmallBasicEV3Extension.Sensor.SetMode(1,0);
         SmallBasicEV3Extension.Sensor.SetMode(2,0);
         // With B inverted, equal positive power on B and C drives both wheels the same way.
@@ -310,11 +310,11 @@ internal sealed class _SmallBasicProgram
     internal static void line()
     {
         // u is the reflected-light difference between port 2 and port 3, scaled by gain to steer.
-        // With v=30, gain=0.7 and readings 40 and 20, u=20, so C runs at 16 and B at 44.
+        // With speed=30, gain=0.7 and readings 40 and 20, u=20, so C runs at 16 and B at 44.
         u=SmallBasicEV3Extension.Sensor.ReadPercent(2)-SmallBasicEV3Extension.Sensor.ReadPercent(3);
-        // C is slowed and B sped up by the same amount, so the average power stays at v.
-        SmallBasicEV3Extension.Motor.StartPower("C",v-(u*gain));
-        SmallBasicEV3Extension.Motor.StartPower("B",v+(u*gain));
+        // C is slowed and B sped up by the same amount, so the average power stays at speed.
+        SmallBasicEV3Extension.Motor.StartPower("C",speed-(u*gain));
+        SmallBasicEV3Extension.Motor.StartPower("B",speed+(u*gain));
     }
     internal static void left()
     {
