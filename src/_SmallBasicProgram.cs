@@ -9,7 +9,7 @@ internal sealed class _SmallBasicProgram
     private static Primitive black;
     private static Primitive m;
     private static Primitive z;
-    private static Primitive u;
+    private static Primitive error;
     private static Primitive i;
     private static Primitive a;
     private static Primitive f;
@@ -309,12 +309,12 @@ internal sealed class _SmallBasicProgram
     }
     internal static void line()
     {
-        // u is the reflected-light difference between port 2 and port 3, scaled by gain to steer.
-        // With speed=30, gain=0.7 and readings 40 and 20, u=20, so C runs at 16 and B at 44.
-        u=SmallBasicEV3Extension.Sensor.ReadPercent(2)-SmallBasicEV3Extension.Sensor.ReadPercent(3);
+        // error is the reflected-light difference of port 2 and port 3, scaled by gain to steer.
+        // With speed=30, gain=0.7 and readings 40 and 20, error=20, so C runs at 16 and B at 44.
+        error=SmallBasicEV3Extension.Sensor.ReadPercent(2)-SmallBasicEV3Extension.Sensor.ReadPercent(3);
         // C is slowed and B sped up by the same amount, so the average power stays at speed.
-        SmallBasicEV3Extension.Motor.StartPower("C",speed-(u*gain));
-        SmallBasicEV3Extension.Motor.StartPower("B",speed+(u*gain));
+        SmallBasicEV3Extension.Motor.StartPower("C",speed-(error*gain));
+        SmallBasicEV3Extension.Motor.StartPower("B",speed+(error*gain));
     }
     internal static void left()
     {
