@@ -7,7 +7,7 @@ internal sealed class _SmallBasicProgram
     private static Primitive gray;
     private static Primitive speed;
     private static Primitive black;
-    private static Primitive m;
+    private static Primitive deadEnd;
     private static Primitive z;
     private static Primitive error;
     private static Primitive i;
@@ -26,9 +26,9 @@ internal sealed class _SmallBasicProgram
         // Port 4 in mode 2 gives the colour codes that are compared with 2, 3, 4 and 5 below.
         SmallBasicEV3Extension.Sensor.SetMode(4,2);
         black=9;
-        m=0;
+        deadEnd=0;
         z=0;
-        while (m!=1)
+        while (deadEnd!=1)
         {
             while (SmallBasicEV3Extension.Sensor.ReadPercent(3)>black)
             {
@@ -51,7 +51,7 @@ internal sealed class _SmallBasicProgram
             // turns the robot around.
             if (SmallBasicEV3Extension.Sensor.ReadPercent(2)<black)
             {
-                m=1;
+                deadEnd=1;
                 around();
             }
             // Undoes the 62-degree probe pivot on every pass, including after around().
