@@ -8,7 +8,7 @@ internal sealed class _SmallBasicProgram
     private static Primitive speed;
     private static Primitive black;
     private static Primitive deadEnd;
-    private static Primitive z;
+    private static Primitive junctions;
     private static Primitive error;
     private static Primitive i;
     private static Primitive a;
@@ -27,7 +27,7 @@ internal sealed class _SmallBasicProgram
         SmallBasicEV3Extension.Sensor.SetMode(4,2);
         black=9;
         deadEnd=0;
-        z=0;
+        junctions=0;
         while (deadEnd!=1)
         {
             while (SmallBasicEV3Extension.Sensor.ReadPercent(3)>black)
@@ -35,9 +35,9 @@ internal sealed class _SmallBasicProgram
                 line();
             }
             SmallBasicEV3Extension.Motor.Stop("BC","true");
-            // z counts the junctions met before the dead end. It later picks how the marker list
-            // is shifted.
-            z=z+1;
+            // The number of junctions met before the dead end later picks how the marker list is
+            // shifted.
+            junctions=junctions+1;
             go();
             SmallBasicEV3Extension.Motor.ResetCount("BC");
             // Pivots for at most 62 degrees of B, or until port 2 reads exactly black, to probe
@@ -113,7 +113,7 @@ internal sealed class _SmallBasicProgram
         SmallBasicEV3Extension.LCD.Text(1,10,80,1,Primitive.GetArrayValue(a,8));
         SmallBasicEV3Extension.LCD.Text(1,10,90,1,Primitive.GetArrayValue(a,9));
         SmallBasicEV3Extension.LCD.Text(1,10,100,1,Primitive.GetArrayValue(a,10));
-        if (z==1)
+        if (junctions==1)
         {
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,11);
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,10);
@@ -127,7 +127,7 @@ internal sealed class _SmallBasicProgram
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,2);
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,11),a,1);
         }
-        else if (z==2)
+        else if (junctions==2)
         {
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,11);
             a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,12);
