@@ -11,7 +11,7 @@ internal sealed class _SmallBasicProgram
     private static Primitive junctions;
     private static Primitive error;
     private static Primitive i;
-    private static Primitive a;
+    private static Primitive markers;
     private static Primitive f;
     internal static void _Main()
     {
@@ -83,9 +83,9 @@ internal sealed class _SmallBasicProgram
         while (i<=10)
         {
             Program.Delay(300);
-            // The colour is read before moving on, so a[i] holds the marker under the sensor at
-            // this stop, i from 1 to 10.
-            a=Primitive.SetArrayValue(SmallBasicEV3Extension.Sensor.ReadRawValue(4,0),a,i);
+            // The colour is read before moving on, so markers[i] holds the marker under the sensor
+            // at this stop, i from 1 to 10.
+            markers=Primitive.SetArrayValue(SmallBasicEV3Extension.Sensor.ReadRawValue(4,0),markers,i);
             SmallBasicEV3Extension.Motor.ResetCount("BC");
             while ((SmallBasicEV3Extension.Motor.GetCount("B")+SmallBasicEV3Extension.Motor.GetCount("c"))/2<62)
             {
@@ -103,44 +103,44 @@ internal sealed class _SmallBasicProgram
             i=i+1;
         }
         SmallBasicEV3Extension.LCD.Clear();
-        SmallBasicEV3Extension.LCD.Text(1,10,10,1,Primitive.GetArrayValue(a,1));
-        SmallBasicEV3Extension.LCD.Text(1,10,20,1,Primitive.GetArrayValue(a,2));
-        SmallBasicEV3Extension.LCD.Text(1,10,30,1,Primitive.GetArrayValue(a,3));
-        SmallBasicEV3Extension.LCD.Text(1,10,40,1,Primitive.GetArrayValue(a,4));
-        SmallBasicEV3Extension.LCD.Text(1,10,50,1,Primitive.GetArrayValue(a,5));
-        SmallBasicEV3Extension.LCD.Text(1,10,60,1,Primitive.GetArrayValue(a,6));
-        SmallBasicEV3Extension.LCD.Text(1,10,70,1,Primitive.GetArrayValue(a,7));
-        SmallBasicEV3Extension.LCD.Text(1,10,80,1,Primitive.GetArrayValue(a,8));
-        SmallBasicEV3Extension.LCD.Text(1,10,90,1,Primitive.GetArrayValue(a,9));
-        SmallBasicEV3Extension.LCD.Text(1,10,100,1,Primitive.GetArrayValue(a,10));
+        SmallBasicEV3Extension.LCD.Text(1,10,10,1,Primitive.GetArrayValue(markers,1));
+        SmallBasicEV3Extension.LCD.Text(1,10,20,1,Primitive.GetArrayValue(markers,2));
+        SmallBasicEV3Extension.LCD.Text(1,10,30,1,Primitive.GetArrayValue(markers,3));
+        SmallBasicEV3Extension.LCD.Text(1,10,40,1,Primitive.GetArrayValue(markers,4));
+        SmallBasicEV3Extension.LCD.Text(1,10,50,1,Primitive.GetArrayValue(markers,5));
+        SmallBasicEV3Extension.LCD.Text(1,10,60,1,Primitive.GetArrayValue(markers,6));
+        SmallBasicEV3Extension.LCD.Text(1,10,70,1,Primitive.GetArrayValue(markers,7));
+        SmallBasicEV3Extension.LCD.Text(1,10,80,1,Primitive.GetArrayValue(markers,8));
+        SmallBasicEV3Extension.LCD.Text(1,10,90,1,Primitive.GetArrayValue(markers,9));
+        SmallBasicEV3Extension.LCD.Text(1,10,100,1,Primitive.GetArrayValue(markers,10));
         if (junctions==1)
         {
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,11);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,10);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,8),a,9);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,8);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,7);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,6);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,5);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,4);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,3);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,2);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,11),a,1);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,10),markers,11);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,9),markers,10);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,8),markers,9);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,7),markers,8);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,6),markers,7);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,5),markers,6);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,4),markers,5);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,3),markers,4);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,2),markers,3);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,1),markers,2);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,11),markers,1);
         }
         else if (junctions==2)
         {
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,9),a,11);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,10),a,12);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,8),a,10);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,7),a,9);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,6),a,8);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,5),a,7);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,4),a,6);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,3),a,5);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,2),a,4);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,1),a,3);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,11),a,1);
-            a=Primitive.SetArrayValue(Primitive.GetArrayValue(a,12),a,2);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,9),markers,11);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,10),markers,12);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,8),markers,10);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,7),markers,9);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,6),markers,8);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,5),markers,7);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,4),markers,6);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,3),markers,5);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,2),markers,4);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,1),markers,3);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,11),markers,1);
+            markers=Primitive.SetArrayValue(Primitive.GetArrayValue(markers,12),markers,2);
         }
         Program.Delay(2000);
         i=1;
@@ -151,16 +151,16 @@ internal sealed class _SmallBasicProgram
                 line();
             }
             SmallBasicEV3Extension.Motor.Stop("BC","true");
-            if (Primitive.GetArrayValue(a,i)==5)
+            if (Primitive.GetArrayValue(markers,i)==5)
             {
                 around();
             }
-            else if (Primitive.GetArrayValue(a,i)==4)
+            else if (Primitive.GetArrayValue(markers,i)==4)
             {
                 go();
                 left();
             }
-            else if (Primitive.GetArrayValue(a,i)==2)
+            else if (Primitive.GetArrayValue(markers,i)==2)
             {
                 go();
                 right();
@@ -177,15 +177,15 @@ internal sealed class _SmallBasicProgram
         }
         // f is the lowest marker index driven on the way back; the values come from the first
         // marker's colour. The end sequence below assumes the robot stops at that index.
-        if (Primitive.GetArrayValue(a,1)==5)
+        if (Primitive.GetArrayValue(markers,1)==5)
         {
             f=3;
         }
-        else if (Primitive.GetArrayValue(a,1)==2)
+        else if (Primitive.GetArrayValue(markers,1)==2)
         {
             f=2;
         }
-        else if (Primitive.GetArrayValue(a,1)==3)
+        else if (Primitive.GetArrayValue(markers,1)==3)
         {
             f=1;
         }
@@ -207,16 +207,16 @@ internal sealed class _SmallBasicProgram
             SmallBasicEV3Extension.Motor.Stop("BC","true");
             // The return trip runs the markers in reverse, so the turn for colour 4 and colour 2
             // is swapped compared with the forward pass.
-            if (Primitive.GetArrayValue(a,i)==5)
+            if (Primitive.GetArrayValue(markers,i)==5)
             {
                 around();
             }
-            else if (Primitive.GetArrayValue(a,i)==4)
+            else if (Primitive.GetArrayValue(markers,i)==4)
             {
                 go();
                 right();
             }
-            else if (Primitive.GetArrayValue(a,i)==2)
+            else if (Primitive.GetArrayValue(markers,i)==2)
             {
                 go();
                 left();
@@ -228,7 +228,7 @@ internal sealed class _SmallBasicProgram
             i=i-1;
         }
         SmallBasicEV3Extension.Speaker.Note(100,"c4",100);
-        if (Primitive.GetArrayValue(a,1)==5)
+        if (Primitive.GetArrayValue(markers,1)==5)
         {
             while (SmallBasicEV3Extension.Sensor.ReadPercent(3)>black)
             {
@@ -236,9 +236,9 @@ internal sealed class _SmallBasicProgram
             }
             SmallBasicEV3Extension.Motor.Stop("BC","true");
         }
-        else if (Primitive.GetArrayValue(a,1)!=2)
+        else if (Primitive.GetArrayValue(markers,1)!=2)
         {
-            if (Primitive.GetArrayValue(a,2)==5)
+            if (Primitive.GetArrayValue(markers,2)==5)
             {
                 // When the second marker is 5, the robot backs up 110 degrees before turning.
                 SmallBasicEV3Extension.Motor.Move("BC",-20,110,"true");
@@ -269,9 +269,9 @@ internal sealed class _SmallBasicProgram
             }
             SmallBasicEV3Extension.Motor.Stop("BC","true");
         }
-        else if (Primitive.GetArrayValue(a,1)==2)
+        else if (Primitive.GetArrayValue(markers,1)==2)
         {
-            if (Primitive.GetArrayValue(a,2)==5)
+            if (Primitive.GetArrayValue(markers,2)==5)
             {
                 SmallBasicEV3Extension.Motor.Move("BC",-20,110,"true");
             }
