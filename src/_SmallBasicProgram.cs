@@ -12,7 +12,7 @@ internal sealed class _SmallBasicProgram
     private static Primitive error;
     private static Primitive i;
     private static Primitive markers;
-    private static Primitive f;
+    private static Primitive last;
     internal static void _Main()
     {
         SmallBasicApplication.BeginProgram();
@@ -175,30 +175,30 @@ internal sealed class _SmallBasicProgram
             }
             i=i+1;
         }
-        // f is the lowest marker index driven on the way back; the values come from the first
+        // last is the lowest marker index driven on the way back; the values come from the first
         // marker's colour. The end sequence below assumes the robot stops at that index.
         if (Primitive.GetArrayValue(markers,1)==5)
         {
-            f=3;
+            last=3;
         }
         else if (Primitive.GetArrayValue(markers,1)==2)
         {
-            f=2;
+            last=2;
         }
         else if (Primitive.GetArrayValue(markers,1)==3)
         {
-            f=1;
+            last=1;
         }
         else
         {
-            f=2;
+            last=2;
         }
         // Turns around at the far end before the return pass; the short note signals the start of
         // that pass.
         around();
         SmallBasicEV3Extension.Speaker.Note(100,"c4",30);
         i=10;
-        while (i>=f)
+        while (i>=last)
         {
             while (SmallBasicEV3Extension.Sensor.ReadPercent(3)>black)
             {
