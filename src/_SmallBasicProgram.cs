@@ -64,7 +64,7 @@ internal sealed class _SmallBasicProgram
         SmallBasicEV3Extension.Motor.Stop("BC","true");
         // Five-second pause before the robot moves on to the marker row.
         Program.Delay(5000);
-        // Drives straight until port 2 reads 10 or less, which is slightly darker than the black
+        // Drives straight until port 2 reads 10 or less, which is slightly lighter than the black
         // threshold of 9 used elsewhere.
         while (SmallBasicEV3Extension.Sensor.ReadPercent(2)>10)
         {
